@@ -13,6 +13,7 @@ namespace EcoLabelIntern
         public App()
         {
             InitializeComponent();
+            DependencyService.Register<IDataStore, EcoLabelsPro.Services.DataStore>();
 
             MainPage = new NavigationPage(new MainPage(false));
         }

@@ -49,11 +49,11 @@ namespace EcoLabelIntern
             imageSource = null;
             if(isBig)
             {
-                imageSource = ImageSource.FromResource(Utils.resPrefix + Utils.BigImgResFolder + imgName, null);
+                imageSource = ImageSource.FromResource(Utils.resPrefix + Utils.BigImgResFolder + imgName, typeof(Utils).Assembly);
             }
             else
             {
-                imageSource = ImageSource.FromResource(Utils.resPrefix + Utils.SmallImgResFolder + imgName, null);
+                imageSource = ImageSource.FromResource(Utils.resPrefix + Utils.SmallImgResFolder + imgName, typeof(Utils).Assembly);
             }
             return imageSource;
         }
@@ -67,7 +67,7 @@ namespace EcoLabelIntern
         /// Returns true only when the permission ends up Granted, either already or after the
         /// request.
         /// </summary>
-        public static async Task<bool> RequestPermission(Page page, Permission permission, string alertTitle, string alertText)
+        public static async Task<bool> RequestPermission(this Page page, Permission permission, string alertTitle, string alertText)
         {
             var status = await CrossPermissions.Current.CheckPermissionStatusAsync(permission);
             if (status != PermissionStatus.Granted)

@@ -1,0 +1,135 @@
+// Stand-in for the phone's screen and touches: a text loop that prints the page on top and acts on
+// typed commands, on one main thread as on a phone.
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Threading;
+using EcoLabelIntern;
+using Rg.Plugins.Popup.Services;
+using Xamarin.Forms;
+
+namespace PhoneHost
+{
+    public static class Program
+    {
+        public static void Main()
+        {
+            Platform.Init();
+            var mainThread = new MainThread();
+            SynchronizationContext.SetSynchronizationContext(mainThread);
+
+            var app = new App();
+            var screen = new Screen(app);
+            Platform.Show(app);
+            app.SendStart();
+            screen.Print();
+
+            var input = new Thread(() =>
+            {
+                string line;
+                while ((line = Console.ReadLine()) != null)
+                {
+                    var command = line.Trim();
+                    mainThread.Post(_ => { if (Run(screen, app, command)) screen.Print(); else mainThread.Stop(); }, null);
+                }
+                mainThread.EndOfInput();
+            }) { IsBackground = true };
+            input.Start();
+            mainThread.Run(() => { if (screen.Changed) screen.Print(); });
+        }
+
+        /// <summary>
+        /// Acts on one typed command; false ends the program.
+        /// </summary>
+        static bool Run(Screen screen, App app, string command)
+        {
+            if (screen.Camera != null && command != "back")
+            {
+                var camera = screen.Camera;
+                screen.Camera = null;
+                if (command.Length == 0)
+                {
+                    camera.Cancel();
+                }
+                else if (File.Exists(command))
+                {
+                    camera.SetPhotoResult(File.ReadAllBytes(command));
+                }
+                else
+                {
+                    Console.WriteLine("no such file: " + command);
+                    screen.Camera = camera;
+                }
+                return true;
+            }
+            if (command == "quit")
+            {
+                return false;
+            }
+            if (command == "back")
+            {
+                var popup = PopupNavigation.Instance.PopupStack.Count > 0 ? PopupNavigation.Instance.PopupStack[^1] : null;
+                if (popup != null)
+                    popup.SendBackButtonPressed();
+                else if (screen.Camera != null)
+                    screen.Camera.GoBack();
+                else
+                    app.MainPage.SendBackButtonPressed();
+            }
+            else if (command == "outside")
+            {
+                var stack = PopupNavigation.Instance.PopupStack;
+                if (stack.Count > 0) stack[^1].SendBackgroundClick();
+            }
+            else if (command.StartsWith("type "))
+            {
+                screen.Type(command.Substring(5));
+            }
+            else if (int.TryParse(command, out int number))
+            {
+                screen.Tap(number);
+            }
+            else if (command.Length > 0)
+            {
+                Console.WriteLine("commands: a number taps it, type TEXT, back, outside, quit");
+            }
+            return true;
+        }
+    }
+
+    /// <summary>
+    /// The phone's main thread: runs posted work in order, and counts the app's running async void
+    /// handlers so that the end of input waits for them.
+    /// </summary>
+    class MainThread : SynchronizationContext
+    {
+        readonly BlockingCollection<Action> _queue = new BlockingCollection<Action>();
+        int _running;
+        bool _inputEnded, _stopped;
+
+        public override void Post(SendOrPostCallback d, object state) => _queue.Add(() => d(state));
+
+        public override void Send(SendOrPostCallback d, object state) => d(state);
+
+        public override void OperationStarted() => Interlocked.Increment(ref _running);
+
+        public override void OperationCompleted()
+        {
+            Interlocked.Decrement(ref _running);
+            _queue.Add(() => { });
+        }
+
+        public void EndOfInput() => _queue.Add(() => _inputEnded = true);
+
+        public void Stop() => _stopped = true;
+
+        public void Run(Action afterEach)
+        {
+            while (!_stopped && !(_inputEnded && Volatile.Read(ref _running) == 0 && _queue.Count == 0))
+            {
+                _queue.Take()();
+                afterEach();
+            }
+        }
+    }
+}

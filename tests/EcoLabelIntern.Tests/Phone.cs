@@ -1,0 +1,35 @@
+using System;
+using System.IO;
+using System.Linq;
+using EcoLabelIntern;
+using Xamarin.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace EcoLabelIntern.Tests
+{
+    /// <summary>
+    /// Starts the app as the phone does, with its local folder in a new temp folder, and taps its views.
+    /// </summary>
+    static class Phone
+    {
+        public static string LocalFolder { get; private set; }
+
+        public static App Start()
+        {
+            PhoneHost.Platform.Init();
+            LocalFolder = Directory.CreateTempSubdirectory("ecolabels").FullName;
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", LocalFolder);
+            var app = new App();
+            PhoneHost.Platform.Show(app);
+            return app;
+        }
+
+        public static Page Top(App app) => ((NavigationPage)app.MainPage).CurrentPage;
+
+        public static void Tap(View view) => view.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(view);
+
+        public static void Tap(Page page, string name) => Tap((View)page.FindByName<Element>(name));
+    }
+}

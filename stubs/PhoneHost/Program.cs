@@ -81,9 +81,9 @@ namespace PhoneHost
                 var stack = PopupNavigation.Instance.PopupStack;
                 if (stack.Count > 0) stack[^1].SendBackgroundClick();
             }
-            else if (command.StartsWith("type "))
+            else if (command == "type" || command.StartsWith("type "))
             {
-                screen.Type(command.Substring(5));
+                screen.Type(command.Substring(4).Trim());
             }
             else if (int.TryParse(command, out int number))
             {

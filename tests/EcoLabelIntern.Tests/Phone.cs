@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using EcoLabelIntern;
@@ -31,5 +32,29 @@ namespace EcoLabelIntern.Tests
         public static void Tap(View view) => view.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(view);
 
         public static void Tap(Page page, string name) => Tap((View)page.FindByName<Element>(name));
+
+        public static IEnumerable<Element> All(Element element)
+            => new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(All));
+
+        /// <summary>
+        /// The label or button that shows this text.
+        /// </summary>
+        public static View Find(Page page, string text)
+            => All(page).OfType<View>().First(v => (v as Label)?.Text == text || (v as Button)?.Text == text);
+
+        public static void Click(Page page, string text) => ((Button)Find(page, text)).SendClicked();
+
+        /// <summary>
+        /// What the platform printed while the action ran, such as the addresses it opened.
+        /// </summary>
+        public static string Printed(Action action)
+        {
+            var output = Console.Out;
+            var printed = new StringWriter();
+            Console.SetOut(printed);
+            try { action(); }
+            finally { Console.SetOut(output); }
+            return printed.ToString();
+        }
     }
 }

@@ -16,9 +16,11 @@ namespace EcoLabelIntern
     /// </summary>
     class FileLoader
     {
-        public string InfoFileUrl { get; } = "https://files.example/info/";
-        public string BigImagesUrl { get; } = "https://files.example/bigimages/";
-        public string SmallImagesUrl { get; } = "https://files.example/smallimages/";
+        // ECOLABELS_FILES_URL names the file server; its folders are info/, bigimages/ and smallimages/.
+        readonly string filesUrl = Environment.GetEnvironmentVariable("ECOLABELS_FILES_URL") ?? "https://files.example/";
+        public string InfoFileUrl => filesUrl + "info/";
+        public string BigImagesUrl => filesUrl + "bigimages/";
+        public string SmallImagesUrl => filesUrl + "smallimages/";
 
 
         /// <summary>

@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
@@ -12,7 +13,7 @@ namespace EcoLabelIntern
 {
     /// <summary>
     /// Sends a photo to the Custom Vision prediction endpoint. Only predictions whose tag matches
-    /// an eco-label's RecTag are kept.
+    /// an eco-label's RecTag, or is the EAC mark's, are kept.
     /// </summary>
     public class RecognitionManager
     {
@@ -44,6 +45,12 @@ namespace EcoLabelIntern
 
             foreach (RecognitionResult rec in recognitions)
             {
+                if (rec.Tag == constEACCode)
+                {
+                    rec.IsEACCode = true;
+                    result.Add(rec);
+                    continue;
+                }
                 EcoLabel label = _dataStore.GetByRecTag(rec.Tag.ToLower());
                 if (label != null)
                 {
@@ -69,11 +76,11 @@ namespace EcoLabelIntern
         {
             HttpClient client = new HttpClient();
 
-            // Request headers - replace this example key with your valid Prediction-Key.
-            client.DefaultRequestHeaders.Add("Prediction-Key", "<PREDICTION_KEY>");
+            // Request headers - ECOLABELS_PREDICTION_KEY holds your valid Prediction-Key.
+            client.DefaultRequestHeaders.Add("Prediction-Key", Environment.GetEnvironmentVariable("ECOLABELS_PREDICTION_KEY") ?? "<PREDICTION_KEY>");
 
-            // Prediction URL - replace this example URL with your valid Prediction URL.
-            string url = "https://southcentralus.api.cognitive.microsoft.com/customvision/v2.0/Prediction/<PROJECT_ID>/image";
+            // Prediction URL - ECOLABELS_PREDICTION_URL holds your valid Prediction URL.
+            string url = Environment.GetEnvironmentVariable("ECOLABELS_PREDICTION_URL") ?? "https://southcentralus.api.cognitive.microsoft.com/customvision/v2.0/Prediction/<PROJECT_ID>/image";
 
             var recognitions = new List<RecognitionResult>();
 

@@ -1,6 +1,7 @@
 using EcoLabelIntern.Models;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using T = EcoLabelIntern.Resx.AppResources;
 
 using Xamarin.Forms;
@@ -10,7 +11,7 @@ using System.IO;
 namespace EcoLabelIntern.ViewModels
 {
   /// <summary>
-  /// Shows the scanned photo beside the top four matching labels.
+  /// Shows the scanned photo beside up to four matching labels.
   /// </summary>
   public class RecognitionResultVM : BaseViewModel
   {
@@ -35,35 +36,24 @@ namespace EcoLabelIntern.ViewModels
 
       var items = new List<EcoLabViewItem>();
 
-      // Only the first four results are shown, in the order given; more are ignored, fewer throw
-      // below.
-      if (recognitionResults.Count >= 4)
-      {
-        // qual group
-        var qualGrps = DataStore.GetQualityGroups();
+      // Only the first four results are shown, in the order given; more are ignored, and the
+      // slots of missing ones stay empty.
+      // qual group
+      var qualGrps = DataStore.GetQualityGroups();
 
-        // Results should come best match first, since Item1 to Item4 follow the list order.
-        EcoLabel ecoLabel = DataStore.GetEcoLabel(recognitionResults[0].EcoLabelId);
-        Item1 = new EcoLabViewItem(ecoLabel, qualGrps);
+      // Results should come best match first, since Item1 to Item4 follow the list order.
+      foreach (RecognitionResult recognitionResult in recognitionResults.Take(4))
+      {
+        EcoLabel ecoLabel = DataStore.GetEcoLabel(recognitionResult.EcoLabelId);
+        var item = new EcoLabViewItem(ecoLabel, qualGrps);
         // Overwrites with the full-size image taken from ImageNames[0] by the constructor.
-        Item1.ImageSource = EcoLabelIntern.Utils.GetImageSource(Item1.ImageName, true);
-
-        ecoLabel = DataStore.GetEcoLabel(recognitionResults[1].EcoLabelId);
-        Item2 = new EcoLabViewItem(ecoLabel, qualGrps);
-        Item2.ImageSource = EcoLabelIntern.Utils.GetImageSource(Item2.ImageName, true);
-
-        ecoLabel = DataStore.GetEcoLabel(recognitionResults[2].EcoLabelId);
-        Item3 = new EcoLabViewItem(ecoLabel, qualGrps);
-        Item3.ImageSource = EcoLabelIntern.Utils.GetImageSource(Item3.ImageName, true);
-
-        ecoLabel = DataStore.GetEcoLabel(recognitionResults[3].EcoLabelId);
-        Item4 = new EcoLabViewItem(ecoLabel, qualGrps);
-        Item4.ImageSource = EcoLabelIntern.Utils.GetImageSource(Item4.ImageName, true);
+        item.ImageSource = EcoLabelIntern.Utils.GetImageSource(item.ImageName, true);
+        items.Add(item);
       }
-      else
-      {
-        throw new ArgumentException($"RecognitionResult has to recieve 4 results, but recieves {recognitionResults.Count}");
-      }
+      Item1 = items.ElementAtOrDefault(0);
+      Item2 = items.ElementAtOrDefault(1);
+      Item3 = items.ElementAtOrDefault(2);
+      Item4 = items.ElementAtOrDefault(3);
     }
 
 

@@ -54,7 +54,7 @@ namespace EcoLabelIntern.Views
         {
             // Taps on an item whose Source is not an EcoLabel do nothing, so a slot without a
             // recognised label opens no page.
-            if (item.Source is EcoLabel el)
+            if (item?.Source is EcoLabel el)
             {
                 // Hidden items open the non-eco-label page; both branches wrap the same EcoLabel
                 // in an ItemDetailViewModel.

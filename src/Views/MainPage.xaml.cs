@@ -121,6 +121,11 @@ namespace EcoLabelIntern.Views
 
             ScanningProcBar.IsVisible = false;
 
+            // The EAC conformity mark has its own page when it is the most probable result, and is
+            // never one of the candidates otherwise.
+            if (recEls.Count > 0 && recEls[0].IsEACCode) { await Navigation.PushAsync(new EACPage()); return; }
+            recEls.RemoveAll(r => r.IsEACCode);
+
             // Exactly one match opens its details directly; none opens the not-recognized page;
             // two or more open a candidate list capped at four, so six results show only the first
             // four.

@@ -30,7 +30,7 @@ namespace PhoneHost
                 while ((line = Console.ReadLine()) != null)
                 {
                     var command = line.Trim();
-                    mainThread.Post(_ => { if (Run(screen, app, command)) screen.Print(); else mainThread.Stop(); }, null);
+                    mainThread.Command(() => { if (Run(screen, app, command)) screen.Print(); else mainThread.Stop(); });
                 }
                 mainThread.EndOfInput();
             }) { IsBackground = true };
@@ -99,11 +99,12 @@ namespace PhoneHost
 
     /// <summary>
     /// The phone's main thread: runs posted work in order, and counts the app's running async void
-    /// handlers so that the end of input waits for them.
+    /// handlers so that, as a user waits for the screen, the next command waits for them.
     /// </summary>
     class MainThread : SynchronizationContext
     {
         readonly BlockingCollection<Action> _queue = new BlockingCollection<Action>();
+        readonly ConcurrentQueue<Action> _commands = new ConcurrentQueue<Action>();
         int _running;
         bool _inputEnded, _stopped;
 
@@ -119,14 +120,30 @@ namespace PhoneHost
             _queue.Add(() => { });
         }
 
-        public void EndOfInput() => _queue.Add(() => _inputEnded = true);
+        public void Command(Action command)
+        {
+            _commands.Enqueue(command);
+            _queue.Add(() => { });
+        }
+
+        public void EndOfInput() => Command(() => _inputEnded = true);
 
         public void Stop() => _stopped = true;
 
         public void Run(Action afterEach)
         {
-            while (!_stopped && !(_inputEnded && Volatile.Read(ref _running) == 0 && _queue.Count == 0))
+            while (!_stopped)
             {
+                if (Volatile.Read(ref _running) == 0 && _queue.Count == 0)
+                {
+                    if (_commands.TryDequeue(out var command))
+                    {
+                        command();
+                        afterEach();
+                        continue;
+                    }
+                    if (_inputEnded) break;
+                }
                 _queue.Take()();
                 afterEach();
             }

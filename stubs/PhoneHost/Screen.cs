@@ -32,7 +32,11 @@ namespace PhoneHost
             navigation.Pushed += (s, e) => Changed = true;
             navigation.Popped += (s, e) => Changed = true;
             navigation.PoppedToRoot += (s, e) => Changed = true;
-            app.ModalPopped += (s, e) => Changed = true;
+            app.ModalPopped += (s, e) =>
+            {
+                Changed = true;
+                if (e.Modal == Camera) Camera = null;
+            };
             app.ModalPushed += (s, e) =>
             {
                 Changed = true;

@@ -27,6 +27,29 @@ namespace EcoLabelIntern.Tests
             return app;
         }
 
+        /// <summary>
+        /// Starts stubs/Server on a free loopback port and returns its address.
+        /// </summary>
+        public static string StartServer(params string[] settings)
+        {
+            var server = Server.Program.Build(new[] { "--urls", "http://127.0.0.1:0" }.Concat(settings).ToArray());
+            server.StartAsync().Wait();
+            return server.Urls.Single() + "/";
+        }
+
+        /// <summary>
+        /// Waits for what the app does after a server's answer.
+        /// </summary>
+        public static void WaitFor(Func<bool> done)
+        {
+            var deadline = DateTime.UtcNow.AddSeconds(15);
+            while (!done())
+            {
+                Assert.True(DateTime.UtcNow < deadline, "timed out");
+                System.Threading.Thread.Sleep(20);
+            }
+        }
+
         public static Page Top(App app) => ((NavigationPage)app.MainPage).CurrentPage;
 
         public static void Tap(View view) => view.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(view);

@@ -68,14 +68,19 @@ namespace EcoLabelIntern.Tests
         public static void Click(Page page, string text) => ((Button)Find(page, text)).SendClicked();
 
         /// <summary>
-        /// What the platform printed while the action ran, such as the addresses it opened.
+        /// What the platform printed while the action ran, such as the addresses it opened and the
+        /// alerts it showed, waiting until the print holds what is expected.
         /// </summary>
-        public static string Printed(Action action)
+        public static string Printed(Action action, string expected = "")
         {
             var output = Console.Out;
             var printed = new StringWriter();
             Console.SetOut(printed);
-            try { action(); }
+            try
+            {
+                action();
+                WaitFor(() => printed.ToString().Contains(expected));
+            }
             finally { Console.SetOut(output); }
             return printed.ToString();
         }

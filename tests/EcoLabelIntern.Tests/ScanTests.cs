@@ -134,14 +134,9 @@ namespace EcoLabelIntern.Tests
             var menu = (MainPage)Phone.Top(app);
             var overlay = menu.FindByName<ContentView>("ScanningProcBar");
 
-            var printed = Phone.Printed(() =>
-            {
-                camera.SetPhotoResult(Reference("FSC"));
-                Phone.WaitFor(() => !overlay.IsVisible);
-                System.Threading.Thread.Sleep(100);
-            });
+            Phone.Printed(() => camera.SetPhotoResult(Reference("FSC")), AppResources.AlertNoRecInfo);
 
-            Assert.Contains(AppResources.AlertNoRecInfo, printed);
+            Assert.False(overlay.IsVisible);
             Assert.Same(menu, Phone.Top(app));
         }
 

@@ -46,7 +46,6 @@ namespace PhoneHost
             if (screen.Camera != null && command != "back")
             {
                 var camera = screen.Camera;
-                screen.Camera = null;
                 if (command.Length == 0)
                 {
                     camera.Cancel();
@@ -58,7 +57,6 @@ namespace PhoneHost
                 else
                 {
                     Console.WriteLine("no such file: " + command);
-                    screen.Camera = camera;
                 }
                 return true;
             }

@@ -14,34 +14,21 @@ namespace PhoneHost
         readonly Application _app;
         readonly List<Action> _taps = new List<Action>();
         Entry _entry;
+        Page _printed;
 
         /// <summary>
-        /// The camera that waits for a photo file.
+        /// The camera on top, waiting for a photo file.
         /// </summary>
-        public CameraPage Camera { get; set; }
+        public CameraPage Camera => TopPage() as CameraPage;
 
         /// <summary>
-        /// A page was pushed or popped since the last print.
+        /// Another page is on top than the one printed last.
         /// </summary>
-        public bool Changed { get; private set; }
+        public bool Changed => TopPage() != _printed;
 
         public Screen(Application app)
         {
             _app = app;
-            var navigation = (NavigationPage)app.MainPage;
-            navigation.Pushed += (s, e) => Changed = true;
-            navigation.Popped += (s, e) => Changed = true;
-            navigation.PoppedToRoot += (s, e) => Changed = true;
-            app.ModalPopped += (s, e) =>
-            {
-                Changed = true;
-                if (e.Modal == Camera) Camera = null;
-            };
-            app.ModalPushed += (s, e) =>
-            {
-                Changed = true;
-                Camera = e.Modal as CameraPage ?? Camera;
-            };
         }
 
         Page TopPage()
@@ -55,10 +42,9 @@ namespace PhoneHost
 
         public void Print()
         {
-            Changed = false;
             _taps.Clear();
             _entry = null;
-            var page = TopPage();
+            var page = _printed = TopPage();
             if (page is CameraPage)
             {
                 Console.WriteLine("== camera");

@@ -57,7 +57,7 @@ namespace EcoLabelIntern
         {
             // The five seconds cover the whole request. A timeout surfaces as an exception and is
             // reported in the catch below.
-            var httpClient = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
+            using var httpClient = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
             try
             {
                 using (var httpResponse = await httpClient.GetAsync(url))
@@ -90,7 +90,7 @@ namespace EcoLabelIntern
         /// </summary>
         public async Task<DateTime> GetLastModifiedDate(string url)
         {
-            var httpClient = new HttpClient{ Timeout = TimeSpan.FromSeconds(5) };
+            using var httpClient = new HttpClient{ Timeout = TimeSpan.FromSeconds(5) };
             try
             {
                 // HEAD returns only headers, so the date can be checked without downloading the
@@ -135,7 +135,7 @@ namespace EcoLabelIntern
         /// </summary>
         async Task<string> DownloadFileAsStringAsync(string url)
         {
-            var httpClient = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
+            using var httpClient = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
 
             try
             {

@@ -74,7 +74,7 @@ namespace EcoLabelIntern
 
         private async Task<List<RecognitionResult>> MakePredictionRequest(byte[] imageBytes)
         {
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             // Request headers - ECOLABELS_PREDICTION_KEY holds your valid Prediction-Key.
             client.DefaultRequestHeaders.Add("Prediction-Key", Environment.GetEnvironmentVariable("ECOLABELS_PREDICTION_KEY") ?? "<PREDICTION_KEY>");
@@ -87,7 +87,7 @@ namespace EcoLabelIntern
             using (var content = new ByteArrayContent(imageBytes))
             {
                 content.Headers.ContentType = new MediaTypeHeaderValue("application/octet-stream");
-                var response = await client.PostAsync(url, content);
+                using var response = await client.PostAsync(url, content);
                 // A non-success status is reported and yields an empty list. Exceptions from
                 // PostAsync reach the caller.
                 if (response.IsSuccessStatusCode)

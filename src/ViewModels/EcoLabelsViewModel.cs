@@ -43,7 +43,7 @@ namespace EcoLabelIntern.ViewModels
       Items = new ObservableCollection<EcoLabViewItem>();
 
       // The lambda wraps the async load so the command can start it; exceptions inside the load
-      // are swallowed there.
+      // are caught and reported there.
       LoadItemsCommand = new Command(async () => await ExecuteLoadItemsCommand());
     }
 
@@ -89,10 +89,11 @@ namespace EcoLabelIntern.ViewModels
         FillItems();
 
       }
-      catch (Exception)
+      catch (Exception e)
       {
-        // A failed load leaves Items and allItems as far as they got; IsBusy is still reset by
-        // finally.
+        // A failed load is reported and leaves Items and allItems as far as they got; IsBusy is
+        // still reset by finally.
+        Microsoft.AppCenter.Crashes.Crashes.TrackError(e, new Dictionary<String, String> { { "location", "Load eco-labels" } });
         return;
       }
       finally

@@ -29,9 +29,9 @@ namespace EcoLabelIntern.Views
 		protected override bool OnBackButtonPressed()
 		{
 			ClosePopup();
-			// Returning false lets the popup library also handle the back press after ClosePopup
-			// has started popping.
-			return false;
+			// Returning true keeps the popup library from popping again after ClosePopup has
+			// started popping.
+			return true;
 		}
 
 		async void ClosePopup()

@@ -24,7 +24,7 @@ namespace EcoLabelIntern.Views
         protected override bool OnBackButtonPressed()
         {
             ClosePopup();
-            return false;
+            return true;
         }
 
         /// <summary>

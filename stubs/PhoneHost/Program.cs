@@ -66,10 +66,10 @@ namespace PhoneHost
             }
             if (command == "back")
             {
-                var popup = PopupNavigation.Instance.PopupStack.Count > 0 ? PopupNavigation.Instance.PopupStack[^1] : null;
-                if (popup != null)
-                    popup.SendBackButtonPressed();
-                else if (screen.Camera != null)
+                // The popup library answers the back button while a popup is open.
+                if (Rg.Plugins.Popup.Popup.SendBackPressed())
+                    return true;
+                if (screen.Camera != null)
                     screen.Camera.GoBack();
                 else
                     app.MainPage.SendBackButtonPressed();

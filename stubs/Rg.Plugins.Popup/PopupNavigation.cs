@@ -1,4 +1,5 @@
 // Stand-in for the Rg.Plugins.Popup package: the stack of open popups above the app's pages.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -25,13 +26,10 @@ namespace Rg.Plugins.Popup.Services
 
         public Task PopAsync(bool animate = true)
         {
-            var page = _stack.LastOrDefault();
-            if (page != null)
-            {
-                _stack.Remove(page);
-                page.SendDisappearing();
-                page.Parent = null;
-            }
+            var page = _stack.LastOrDefault() ?? throw new IndexOutOfRangeException("No popup is open.");
+            _stack.Remove(page);
+            page.SendDisappearing();
+            page.Parent = null;
             return Task.CompletedTask;
         }
     }

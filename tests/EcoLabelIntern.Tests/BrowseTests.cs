@@ -4,6 +4,7 @@ using EcoLabelIntern.Models;
 using EcoLabelIntern.Resx;
 using EcoLabelIntern.ViewModels;
 using EcoLabelIntern.Views;
+using Rg.Plugins.Popup;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xunit;
@@ -91,7 +92,8 @@ namespace EcoLabelIntern.Tests
             Phone.All(OpenCategories(page)).OfType<Button>().Single().SendClicked();
             Assert.Empty(PopupNavigation.Instance.PopupStack);
 
-            OpenCategories(page).SendBackButtonPressed();
+            OpenCategories(page);
+            Assert.True(Popup.SendBackPressed());
             Assert.Empty(PopupNavigation.Instance.PopupStack);
 
             OpenCategories(page).SendBackgroundClick();

@@ -2,6 +2,7 @@ using System.Linq;
 using EcoLabelIntern.Resx;
 using EcoLabelIntern.ViewModels;
 using EcoLabelIntern.Views;
+using Rg.Plugins.Popup;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xunit;
@@ -50,7 +51,8 @@ namespace EcoLabelIntern.Tests
 
             Phone.All(Open()).OfType<Button>().Single().SendClicked();
             Assert.Empty(PopupNavigation.Instance.PopupStack);
-            Open().SendBackButtonPressed();
+            Open();
+            Assert.True(Popup.SendBackPressed());
             Assert.Empty(PopupNavigation.Instance.PopupStack);
             Open().SendBackgroundClick();
             Assert.Empty(PopupNavigation.Instance.PopupStack);

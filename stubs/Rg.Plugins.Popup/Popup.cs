@@ -1,6 +1,5 @@
 // Stand-in for the Rg.Plugins.Popup package: the part that the platform head calls when the phone's
 // back button is pressed, so that an open popup answers it first.
-using System;
 using Rg.Plugins.Popup.Services;
 
 namespace Rg.Plugins.Popup
@@ -9,16 +8,13 @@ namespace Rg.Plugins.Popup
     {
         /// <summary>
         /// Tells the top popup of the back press and pops it unless its OnBackButtonPressed returns
-        /// true. With no popup open it calls backPressedHandler and returns false.
+        /// true. Returns false when no popup is open, leaving the back press to the platform.
         /// </summary>
-        public static bool SendBackPressed(Action backPressedHandler = null)
+        public static bool SendBackPressed()
         {
             var stack = PopupNavigation.Instance.PopupStack;
             if (stack.Count == 0)
-            {
-                backPressedHandler?.Invoke();
                 return false;
-            }
             if (!stack[stack.Count - 1].SendBackButtonPressed())
                 PopupNavigation.Instance.PopAsync();
             return true;

@@ -103,7 +103,6 @@ namespace EcoLabelIntern
                 {
                     if(httpResponse.StatusCode == HttpStatusCode.OK)
                     {
-                        var request = httpResponse.ToString();
                         var rez = httpResponse.Content.Headers.GetValues("Last-Modified");
                         if (rez.Count() == 0)
                             return DateTime.MinValue;

@@ -232,7 +232,7 @@ namespace EcoLabelIntern
             List<string>	ls = new List<string>();
             foreach(var el in elements)
             {
-                ls.Add(el.Value.ToString());
+                ls.Add(el.Value);
             }
             return ls.ToArray();
         }

@@ -45,8 +45,7 @@ namespace EcoLabelIntern
             }
             // Falls back to the bundled resource when no downloaded copy exists; the resource is
             // not checked for existence.
-            ImageSource imageSource;
-            imageSource = null;
+            ImageSource imageSource = null;
             if(isBig)
             {
                 imageSource = ImageSource.FromResource(Utils.resPrefix + Utils.BigImgResFolder + imgName, typeof(Utils).Assembly);

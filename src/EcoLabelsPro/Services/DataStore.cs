@@ -181,7 +181,7 @@ namespace EcoLabelsPro.Services
             List<string> values = new List<string>();
             foreach (var el in elements)
             {
-                values.Add(el.Value.ToString());
+                values.Add(el.Value);
             }
             return values.ToArray();
         }

@@ -103,12 +103,12 @@ namespace EcoLabelIntern
                 {
                     if(httpResponse.StatusCode == HttpStatusCode.OK)
                     {
-                        var rez = httpResponse.Content.Headers.GetValues("Last-Modified");
-                        if (rez.Count() == 0)
+                        var lastModified = httpResponse.Content.Headers.GetValues("Last-Modified");
+                        if (lastModified.Count() == 0)
                             return DateTime.MinValue;
                         // A value ending in GMT is parsed and shifted to local time, and
                         // ToUniversalTime brings it back to the same UTC instant.
-                        return (DateTime.Parse(rez.First())).ToUniversalTime();
+                        return (DateTime.Parse(lastModified.First())).ToUniversalTime();
                     }
                     else
                     {

@@ -159,10 +159,10 @@ namespace EcoLabelIntern
             var ecolabelResults = XDocument.Parse(content).Descendants("Ecolabel").Select(x => new { SmallImageFileName = x.Element("SmallImageName")?.Value, ImageNames = x.Element("Images") == null ? new string[0] : ConvertToStrings(x.Element("Images").Descendants("Image")) });
             // Images embedded as manifest resources need no download; a resource name like
             // "<Assembly>.Images.Small.x.png" yields "x.png".
-            var asa = GetType().Assembly;
-            var smallImagePrefix = asa.GetName().Name+".Images.Small.";
-            var bigImagePrefix = asa.GetName().Name + ".Images.Big.";
-            var resNames = asa.GetManifestResourceNames();
+            var assembly = GetType().Assembly;
+            var smallImagePrefix = assembly.GetName().Name+".Images.Small.";
+            var bigImagePrefix = assembly.GetName().Name + ".Images.Big.";
+            var resNames = assembly.GetManifestResourceNames();
             List<string> bigImages = new List<string>();
             List<string> smallImages = new List<string>();
 

@@ -151,10 +151,10 @@ namespace EcoLabelIntern.ViewModels
     public void FilterItems(string nameFilter)
     {
       // Ignores SearchString, RecommendedOnly and the category; only nameFilter narrows allItems.
-      var ss = allItems.FindAll(it => it.Name.ToLower().Contains(nameFilter.ToLower()));
+      var filtered = allItems.FindAll(it => it.Name.ToLower().Contains(nameFilter.ToLower()));
 
       Items.Clear();
-      Items.AddRange(ss);
+      Items.AddRange(filtered);
 
     }
 

@@ -56,12 +56,12 @@ namespace EcoLabelIntern.Views
             // offline.
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
-                IDataStore _parser = DependencyService.Get<IDataStore>();
+                IDataStore _dataStore = DependencyService.Get<IDataStore>();
                 
                 // Nothing is shown when the device is offline: the whole block is skipped, so the
                 // tap has no visible effect. The alert runs only after Download completes; if it
                 // throws, this async void handler lets the exception escape.
-                await _updLoader.Download(_parser);
+                await _updLoader.Download(_dataStore);
                 await DisplayAlert("Done!", "Last version of info has been downloaded", "OK");
             }
         }

@@ -90,7 +90,7 @@ namespace EcoLabelIntern.Views
                 return;
             }
 
-            if (sTxt.Length > 0)
+            if (sTxt.Length > filterStartSymbCount)
             {
                 viewModel.SearchString = sTxt;
                 viewModel.FillItems();
